@@ -18,9 +18,7 @@ namespace PocketPDA
 			{
 				fFrmUpdate.ShowDialog();
 			}
-			FrmSelChuPin fFrmSelChuPin = new FrmSelChuPin();
-			fFrmSelChuPin.ShowDialog();
-			fFrmSelChuPin.Dispose();
+			new FrmSelChuPin().ShowDialog();
 		}
 	}
 }

@@ -63,9 +63,9 @@ namespace PosServer
                     {
                         int i = Array.IndexOf(Codes, m.Groups[1].Value);
                         string verb = m.Groups[2].Value;
-                        if (verb == "error") { Release(sock); kind = null; }
-                        else if (i < 0) { }
-                        else if (verb == "update")
+                        if (verb == "error") { Release(sock); kind = null; continue; }
+                        if (i < 0) continue;
+                        if (verb == "update")
                         {
                             lock (lists)
                             {
