@@ -551,6 +551,7 @@ namespace PocketPDA
         {
             XmlNode xmlNode; string bString;
             int index = 0;
+            int ioldbegin = ibegin;
             // A backward pass fills from the last tile down to the first, so slot index 7 comes
             // first.
             if (!bNext) { index = 7; }
@@ -640,11 +641,11 @@ namespace PocketPDA
                         {
                             // Running out of records before any tile is filled moves the cursor
                             // back to where it was. Paging forward at the end then leaves the
-                            // cursor on the last real record, and the page already on screen stays
-                            // visible.
+                            // cursor on the last real record and ibegin on the start of the page
+                            // already on screen, which stays visible.
                             if (index == 0)
                             {
-                                if (!bNext) { ipage = ipage + 1; } else { ipage = ipage - 1; }
+                                if (!bNext) { ipage = ipage + 1; } else { ipage = ipage - 1; ibegin = ioldbegin; }
                                 break;
                             }
                             else
@@ -1016,9 +1017,9 @@ namespace PocketPDA
             writer.WriteEndElement();
             writer.WriteStartElement("addprice");
             writer.WriteString("另加");
+            writer.WriteEndElement();
             writer.WriteStartElement("total");
             writer.WriteString("合计");
-            writer.WriteEndElement();
             writer.WriteEndElement();
             writer.WriteEndElement();
             writer.WriteEndElement();

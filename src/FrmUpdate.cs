@@ -147,6 +147,8 @@ namespace PocketPDA
 		//更新基础资料
 		private void button1_Click(object sender, EventArgs e)
 		{
+			// One reader at a time: a second press while an update runs would share its socket.
+			if (thThreadRead!=null && thThreadRead.IsAlive) return;
 			try 
 			{
 				if (!golpublic.sockclient.Connected)
@@ -355,11 +357,14 @@ namespace PocketPDA
 			{
 				while(blisten)
 				{
-					sock.Receive(buffer);
-					// Each server reply is read as one 256-byte block and split on '|'. Token 0
-					// selects the branch below. For data rows, token 1 is the total count, token 2
-					// the row index and tokens 3 onward the fields.
-					string res=System.Text.Encoding.UTF8.GetString(buffer,0,256);
+					int len=sock.Receive(buffer);
+					// A closed connection ends the loop.
+					if (len==0) break;
+					// Each server reply is read as one block of up to 256 bytes, and only the bytes
+					// received are split on '|'. Token 0 selects the branch below. For data rows,
+					// token 1 is the total count, token 2 the row index and tokens 3 onward the
+					// fields.
+					string res=System.Text.Encoding.UTF8.GetString(buffer,0,len);
 					string[] tokens=res.Split('|');
 					if (tokens[0]=="goods")
 					{
@@ -433,6 +438,7 @@ namespace PocketPDA
 						xw.WriteEndElement();
 						xw.WriteStartElement("addprice");
 						xw.WriteString("加价");
+						xw.WriteEndElement();
 						xw.WriteStartElement("cmemo");
 						xw.WriteString("备注");
 						xw.WriteEndElement();

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
@@ -67,6 +68,33 @@ namespace PocketPDA.Tests
             Assert.True(Work.Until(delegate { return !form.Visible; }), "the next update runs");
             form.Dispose();
             Assert.Equal("少辣", Text("sysmemo.xml", "memolist/C1/MName"));
+        }
+
+        /// <summary>Pumps the UI until the PDA's next request arrives, and reads it.</summary>
+        static string Request(Socket server)
+        {
+            Work.Until(delegate { return server.Available > 0; });
+            byte[] got = new byte[256];
+            return Encoding.ASCII.GetString(got, 0, server.Receive(got));
+        }
+
+        [Fact]
+        public void A_second_press_sends_no_second_request_and_a_short_reply_is_read_alone()
+        {
+            TcpListener pos = new TcpListener(IPAddress.Loopback, 0);
+            pos.Start();
+            FrmUpdate form = Open(((IPEndPoint)pos.LocalEndpoint).Port);
+            Work.Click(form, "button1");
+            Work.Click(form, "button1");
+            Socket server = pos.AcceptSocket();
+            Assert.Equal("071003@update", Request(server));
+            server.Send(Encoding.ASCII.GetBytes("tstart|"));
+            Assert.Equal("071003@upstart", Request(server));
+            server.Send(Encoding.ASCII.GetBytes("ok"));
+            Assert.True(Work.Until(delegate { return !form.Visible; }), "ok closes the form, without a separator and after a longer reply");
+            form.Dispose();
+            server.Close();
+            pos.Stop();
         }
 
         [Fact]
