@@ -724,7 +724,7 @@ namespace PocketPDA
                         // without a null check.
                         this.cpControl1.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl1.CID = (String)xmlNode.InnerText;
+                        this.cpControl1.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl1.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -747,7 +747,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl2.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl2.CID = (String)xmlNode.InnerText;
+                        this.cpControl2.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl2.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -768,7 +768,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl3.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl3.CID = (String)xmlNode.InnerText;
+                        this.cpControl3.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl3.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -789,7 +789,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl4.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl4.CID = (String)xmlNode.InnerText;
+                        this.cpControl4.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl4.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -810,7 +810,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl5.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl5.CID = (String)xmlNode.InnerText;
+                        this.cpControl5.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl5.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -831,7 +831,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl6.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl6.CID = (String)xmlNode.InnerText;
+                        this.cpControl6.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl6.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -852,7 +852,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl7.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl7.CID = (String)xmlNode.InnerText;
+                        this.cpControl7.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl7.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
@@ -886,7 +886,7 @@ namespace PocketPDA
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/amount");
                         this.cpControl8.Amount = Int32.Parse(xmlNode.InnerText);
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/CID");
-                        this.cpControl8.CID = (String)xmlNode.InnerText;
+                        this.cpControl8.CID = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/unit");
                         this.cpControl8.unit = xmlNode.InnerText;
                         xmlNode = xmlDoc.SelectSingleNode("goodslist/C" + ipage.ToString() + "/price");
