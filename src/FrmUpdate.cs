@@ -154,8 +154,7 @@ namespace PocketPDA
 				if (!golpublic.sockclient.Connected)
 				{
 					IPEndPoint ipep=new IPEndPoint(IPAddress.Parse(golpublic.golserverIP),Int32.Parse(golpublic.golport));
-					EndPoint ep=(EndPoint)ipep;
-					golpublic.sockclient.Connect(ep);
+					golpublic.sockclient.Connect(ipep);
 				}
 				// This starts the chain. 1003@update asks for types first. tend then requests
 				// goods with 1002@update, gend requests notes with 1004@update, and mend is
@@ -165,8 +164,7 @@ namespace PocketPDA
 
 				// Replies are read on a separate thread so the form stays responsive. Every UI
 				// change from that thread goes through Invoke.
-				ThreadStart ts=new ThreadStart(ServerRes);
-				thThreadRead=new Thread(ts);
+				thThreadRead=new Thread(new ThreadStart(ServerRes));
 				thThreadRead.Start();
 			}
 			catch (Exception)	//异常处理方法
